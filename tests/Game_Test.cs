@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 // The engine stand-in keeps static state, so tests run one at a time.
@@ -15,12 +17,42 @@ public abstract class Game_Test : IDisposable
     {
         Engine.Reset();
         Application.streamingAssetsPath = this.save_folder;
+        Scenes.Register();
     }
 
     public void Dispose()
     {
         if( Directory.Exists( this.save_folder ) ) Directory.Delete( this.save_folder , true );
     }
+
+    protected static void Run( float seconds )
+    {
+        float end = Engine.Now + seconds;
+        while( Engine.Now < end - 0.001f ) Engine.Run_Frame();
+    }
+
+    protected static void Run_Until( Func<bool> done , float limit = 40 )
+    {
+        float end = Engine.Now + limit;
+        while( ! done() )
+        {
+            Assert.True( Engine.Now < end , "waited in vain" );
+            Engine.Run_Frame();
+        }
+    }
+
+    /// <summary>The key goes down in the frame that this runs.</summary>
+    protected static void Press( KeyCode key )
+    {
+        Engine.Press( key );
+        Engine.Run_Frame();
+    }
+
+    protected static bool Printed( string what , int from = 0 ) => Engine.Printed.Skip( from ).Any( line => line.EndsWith( " " + what ) );
+
+    protected static T Find<T>( string name ) => GameObject.Find( name ).GetComponent<T>();
+
+    protected static GameObject Selected => UnityEngine.Object.FindObjectOfType<EventSystem>().currentSelectedGameObject;
 
     protected static int Save_Score( int floorscore , string date = "2026/12/01 12:00" )
         => new Save_Manager().Check_PlayScore_Overwrite( new SaveData.PlayScore { floorscore = floorscore , date = date } );

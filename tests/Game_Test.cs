@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // The engine stand-in keeps static state, so tests run one at a time.
@@ -53,6 +54,25 @@ public abstract class Game_Test : IDisposable
     protected static T Find<T>( string name ) => GameObject.Find( name ).GetComponent<T>();
 
     protected static GameObject Selected => UnityEngine.Object.FindObjectOfType<EventSystem>().currentSelectedGameObject;
+
+    /// <summary>Title, Start, then on until the countdown says GO!</summary>
+    protected static Game_Director Enter_GamePlay()
+    {
+        SceneManager.LoadScene( "Title" );
+        Press( KeyCode.Return );
+        Run_Until( () => Printed( "scene GamePlay" ) );
+        Game_Director director = Find<Game_Director>( "Game_Director" );
+        Run_Until( () => ! director.Pause );
+        return director;
+    }
+
+    /// <summary>Presses as soon as the next input window opens.</summary>
+    protected static void Press_In_Window( Game_Director director , KeyCode key )
+    {
+        Run_Until( () => ! director.Move_Permission );
+        Run_Until( () => director.Move_Permission );
+        Press( key );
+    }
 
     protected static int Save_Score( int floorscore , string date = "2026/12/01 12:00" )
         => new Save_Manager().Check_PlayScore_Overwrite( new SaveData.PlayScore { floorscore = floorscore , date = date } );

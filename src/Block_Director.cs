@@ -186,18 +186,17 @@ public class Block_Director : MonoBehaviour
 				int gacha_rate = Random.Range(0, sum_pop_rate) + 1;
 				//ポップ率を足していきガチャ値未満になった段階でそのリストからランダムにブロックを選択
 				int sum = 0;
-				// The loop walks Keys from highest to lowest but reads Values from lowest to
-				// highest, so the rate that is summed and the list that is picked come from
-				// opposite ends.
+				// The loop walks Keys from highest to lowest and picks from the list of the rate
+				// that was summed.
 				for (int pop_rate = field_block_list_length - 1; pop_rate >= 0; pop_rate--)
 				{
 					sum += field_blocks_list.Keys[pop_rate];
 					if (sum >= gacha_rate)
 					{
 						//選ばれた抽選範囲から何番目のblockか決定する
-						int num_in_same_rate = Random.Range(0, field_blocks_list.Values[field_block_list_length - 1 - pop_rate].Count);
+						int num_in_same_rate = Random.Range(0, field_blocks_list.Values[pop_rate].Count);
 
-						blockobj = field_blocks_list.Values[field_block_list_length - 1 - pop_rate][num_in_same_rate];
+						blockobj = field_blocks_list.Values[pop_rate][num_in_same_rate];
 						break;
 					}
 				}

@@ -455,7 +455,7 @@ public class Game_Director : MonoBehaviour
 		// wraps at beat 120.
 		if(beat_count*tempo >= bgm_length)
 		{
-			beat_count = 1;
+			beat_count = 0;
 		}
 
 		// The music is only moved when the drift is at least bgm_cal_threshold, which avoids a

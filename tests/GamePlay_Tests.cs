@@ -11,7 +11,6 @@ public class GamePlay_Tests : Game_Test
     static Block_Director Blocks => Find<Block_Director>( "Block_Director" );
     static float Player_X => Find<Simple_Coordinate>( "Game_Director" ).Pos_To_SimplePos( Player.position ).x;
     static string Text_Of( string name ) => Find<Text>( name ).text;
-    static int Count( string what , int from = 0 ) => Engine.Printed.Skip( from ).Count( line => line.EndsWith( " " + what ) );
 
     [Fact]
     public void Beats_count_down_then_each_brings_a_circle_an_enlarged_shovel_and_a_tick()

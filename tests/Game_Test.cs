@@ -51,6 +51,8 @@ public abstract class Game_Test : IDisposable
 
     protected static bool Printed( string what , int from = 0 ) => Engine.Printed.Skip( from ).Any( line => line.EndsWith( " " + what ) );
 
+    protected static int Count( string what , int from = 0 ) => Engine.Printed.Skip( from ).Count( line => line.EndsWith( " " + what ) );
+
     protected static T Find<T>( string name ) => GameObject.Find( name ).GetComponent<T>();
 
     protected static GameObject Selected => UnityEngine.Object.FindObjectOfType<EventSystem>().currentSelectedGameObject;

@@ -175,7 +175,7 @@ namespace UnityEngine
 
         internal static void Stop_Routines( MonoBehaviour owner )
         {
-            foreach( Routine r in routines.Concat( running ).Where( r => r.owner == owner ).ToList() )
+            foreach( Routine r in routines.Concat( running ).Where( r => ReferenceEquals( r.owner , owner ) ).ToList() )
             {
                 r.stopped = true;
                 routines.Remove( r );

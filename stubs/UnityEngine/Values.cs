@@ -20,7 +20,6 @@ namespace UnityEngine
 
         public static implicit operator Vector3( Vector2 v ) => new Vector3( v.x , v.y , 0 );
         public static implicit operator Vector2( Vector3 v ) => new Vector2( v.x , v.y );
-        public override string ToString() => ( (Vector3)this ).ToString();
     }
 
     /// <summary>Compared by value, so it serves as a Dictionary key.</summary>
@@ -38,8 +37,6 @@ namespace UnityEngine
         }
 
         public static Vector3 operator +( Vector3 a , Vector3 b ) => new Vector3( a.x + b.x , a.y + b.y , a.z + b.z );
-        public static bool operator ==( Vector3 a , Vector3 b ) => a.Equals( b );
-        public static bool operator !=( Vector3 a , Vector3 b ) => ! a.Equals( b );
         public bool Equals( Vector3 other ) => this.x == other.x && this.y == other.y && this.z == other.z;
         public override bool Equals( object other ) => other is Vector3 v && this.Equals( v );
         public override int GetHashCode() => HashCode.Combine( this.x , this.y , this.z );

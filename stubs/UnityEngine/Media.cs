@@ -122,7 +122,6 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public Material sharedMaterial;
-        public virtual Bounds bounds => new Bounds();
     }
 
     /// <summary>The sprite is a placeholder: only its size.</summary>
@@ -130,7 +129,7 @@ namespace UnityEngine
     {
         public Vector2 sprite_size;
 
-        public override Bounds bounds => new Bounds { size = new Vector3( this.sprite_size.x * this.transform.localScale.x , this.sprite_size.y * this.transform.localScale.y ) };
+        public Bounds bounds => new Bounds { size = new Vector3( this.sprite_size.x * this.transform.localScale.x , this.sprite_size.y * this.transform.localScale.y ) };
     }
 
     public class Material : Object

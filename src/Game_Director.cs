@@ -62,6 +62,8 @@ public class Game_Director : MonoBehaviour
     }
 	//テンポ管理に使うコルーチンを格納する変数
 	IEnumerator beat_coroutine;
+	//入力許容時間の管理に使うコルーチンを格納する変数
+	IEnumerator input_coroutine;
 
     //コルーチンが実行中であることを知らせるフラグ
 	bool isRunning;
@@ -279,7 +281,8 @@ public class Game_Director : MonoBehaviour
 				{
                     wrong_input_permission = false;
 					permittion_flag = false;
-					StartCoroutine(Input_Permittion());
+					input_coroutine = Input_Permittion();
+					StartCoroutine(input_coroutine);
 				}
                 // Timing is counted in fixed steps, so the beat length is rounded up to a whole
                 // number of fixed-delta ticks.
@@ -358,8 +361,8 @@ public class Game_Director : MonoBehaviour
 	{
 		pause = true;
 		sound_director.Pause();
-		// This also stops Beat_Start; Resume_Coroutine restarts the same enumerator, which carries
-		// on from where it was stopped.
+		// This also stops Beat_Start and Input_Permittion; Resume_Coroutine restarts the same
+		// enumerators, which carry on from where they were stopped.
 		StopAllCoroutines();
 		player_director.Particle_Pause();
 		block_director.Stop_Blocks_Anim();
@@ -411,6 +414,10 @@ public class Game_Director : MonoBehaviour
 		// The stored enumerator resumes mid-beat, keeping beat_timer, and BGM_Calibration then
 		// snaps the music back to that point.
 		StartCoroutine(beat_coroutine);
+		if (input_coroutine != null)
+		{
+			StartCoroutine(input_coroutine);
+		}
 		BGM_Calibration();
 		sound_director.UnPause();
 

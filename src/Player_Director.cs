@@ -349,9 +349,8 @@ public class Player_Director : MonoBehaviour
 
 	public void Particle_UnPause()
 	{
-		// Emission is switched off around Play so that resuming gives no fresh burst.
-		p_emission.enabled = false;
-		Particle_Play();
-		p_emission.enabled = true;
+		// As in Partical_Initialize, emission stays off for one frame after Play so that resuming
+		// gives no fresh burst.
+		StartCoroutine(Partical_Initialize());
 	}
 }

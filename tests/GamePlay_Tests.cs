@@ -154,6 +154,17 @@ public class GamePlay_Tests : Game_Test
         Assert.True( bgm.isPlaying );
         Assert.NotEqual( 0 , player_anim.speed );
 
+        // Paused inside a beat's input window, the window still closes after the resume and the
+        // unanswered beat is spent.
+        Run_Until( () => director.Move_Permission );
+        string remain = Text_Of( "Remain_Beat" );
+        Press( KeyCode.Escape );
+        Press( KeyCode.Escape );
+        Run_Until( () => ! director.Pause );
+        Run( 0.25f );
+        Assert.False( director.Move_Permission );
+        Assert.NotEqual( remain , Text_Of( "Remain_Beat" ) );
+
         // Escape does not resume while the Title popup is shown; No closes it, Resume carries on.
         Press( KeyCode.Escape );
         Press( KeyCode.DownArrow );

@@ -57,7 +57,7 @@ public class Player_Director : MonoBehaviour
 	string player_direction = "left";
 
     //プレイヤーの攻撃力
-	int player_powor = 1;
+	int player_power = 1;
 	[SerializeField]
 	int comno_power_up = 2;
 
@@ -93,7 +93,7 @@ public class Player_Director : MonoBehaviour
 		ParticleSystem.MainModule particle_main = player_particle.main;
 		particle_main.simulationSpeed /= game_director.Tempo;
 		p_emission = player_particle.emission;
-		StartCoroutine(Partical_Initialize());
+		StartCoroutine(Particle_Initialize());
 
         
 	}
@@ -138,7 +138,7 @@ public class Player_Director : MonoBehaviour
 	}
 
 	//パーティクルからの火花をなくす
-	IEnumerator Partical_Initialize()
+	IEnumerator Particle_Initialize()
 	{
 		p_emission.enabled = false;
 		Particle_Play();
@@ -163,7 +163,7 @@ public class Player_Director : MonoBehaviour
 		{
 			Block block_var = near_block.GetComponent<Block>();
 			
-			bool result = block_var.Damaged(player_powor);
+			bool result = block_var.Damaged(player_power);
 
 			if (result)//ブロックの破壊が成功した場合
 			{
@@ -320,7 +320,7 @@ public class Player_Director : MonoBehaviour
 	//コンボを繋げた時の処理
 	public void Power_Charge()
 	{
-		player_powor += comno_power_up;
+		player_power += comno_power_up;
 		audiosource.PlayOneShot(power_charge_SE);//パワーアップのsePを出力
 		Particle_Play();
 	}
@@ -328,7 +328,7 @@ public class Player_Director : MonoBehaviour
 	//ターンを終了して入力した時にパワーアップ値を元に戻す
 	public void Power_Reset()
 	{
-		player_powor = 1;
+		player_power = 1;
 	}
 
     //以下パーティクル管理メソッド
@@ -349,8 +349,8 @@ public class Player_Director : MonoBehaviour
 
 	public void Particle_UnPause()
 	{
-		// As in Partical_Initialize, emission stays off for one frame after Play so that resuming
+		// As in Particle_Initialize, emission stays off for one frame after Play so that resuming
 		// gives no fresh burst.
-		StartCoroutine(Partical_Initialize());
+		StartCoroutine(Particle_Initialize());
 	}
 }

@@ -175,7 +175,7 @@ public class Game_Director : MonoBehaviour
 	//ポーズ状態で出力されるUIコンポーネント
 	[SerializeField]
 	GameObject pause_UI;
-	//player_directorのフールーチンを使った処理でpauseを使うと止まってしまうので別にタイマーを用意
+	//player_directorのコルーチンを使った処理でpauseを使うと止まってしまうので別にタイマーを用意
 	public float player_timer;
 
 	private void Awake()
@@ -263,7 +263,7 @@ public class Game_Director : MonoBehaviour
 
 			beat_timer = 0;
             //絶対1回処理するため
-			bool permittion_flag = true;
+			bool permission_flag = true;
 			bool wrong_input_permission_flag = true;
 
 			Create_Beat_Circle();
@@ -277,11 +277,11 @@ public class Game_Director : MonoBehaviour
 					wrong_input_permission_flag = false;
 					wrong_input_permission = true;//入力許容は次のビートまで間隔が開いた時消したいからここの位置
 				}
-				if (beat_timer >= (tempo - input_permittion_time / 2) && permittion_flag)
+				if (beat_timer >= (tempo - input_permittion_time / 2) && permission_flag)
 				{
                     wrong_input_permission = false;
-					permittion_flag = false;
-					input_coroutine = Input_Permittion();
+					permission_flag = false;
+					input_coroutine = Input_Permission();
 					StartCoroutine(input_coroutine);
 				}
                 // Timing is counted in fixed steps, so the beat length is rounded up to a whole
@@ -302,9 +302,9 @@ public class Game_Director : MonoBehaviour
     /// <summary>
     /// プレイヤー入力処理管理用コルーチン
     /// </summary>
-	IEnumerator Input_Permittion()
+	IEnumerator Input_Permission()
 	{
-		float permittion_timer = 0;
+		float permission_timer = 0;
 		
 
 		// A mistimed press in this beat keeps the window closed.
@@ -316,18 +316,18 @@ public class Game_Director : MonoBehaviour
 
         pass_middle_timing = false;
 
-		while(permittion_timer <= input_permittion_time / 2)
+		while(permission_timer <= input_permittion_time / 2)
 		{
 			yield return new WaitForFixedUpdate();
-			permittion_timer += Time.fixedDeltaTime;
+			permission_timer += Time.fixedDeltaTime;
 		}
         
 		pass_middle_timing = true;
 
-        while (permittion_timer < input_permittion_time)
+        while (permission_timer < input_permittion_time)
         {
             yield return new WaitForFixedUpdate();
-            permittion_timer += Time.fixedDeltaTime;
+            permission_timer += Time.fixedDeltaTime;
         }
         
 		pass_middle_timing = false;
@@ -361,7 +361,7 @@ public class Game_Director : MonoBehaviour
 	{
 		pause = true;
 		sound_director.Pause();
-		// This also stops Beat_Start and Input_Permittion; Resume_Coroutine restarts the same
+		// This also stops Beat_Start and Input_Permission; Resume_Coroutine restarts the same
 		// enumerators, which carry on from where they were stopped.
 		StopAllCoroutines();
 		player_director.Particle_Pause();
@@ -383,7 +383,7 @@ public class Game_Director : MonoBehaviour
 		}
 	}
 
-	//Pause中の再生ボタンクリック時にBeiteを再開させるためのメソッド
+	//Pause中の再生ボタンクリック時にビートを再開させるためのメソッド
 	public void Beat_Resume()
 	{
 		StartCoroutine(Resume_Coroutine());

@@ -188,15 +188,15 @@ public class Block_Director : MonoBehaviour
 				int sum = 0;
 				// The loop walks Keys from highest to lowest and picks from the list of the rate
 				// that was summed.
-				for (int pop_rate = field_block_list_length - 1; pop_rate >= 0; pop_rate--)
+				for (int rate_index = field_block_list_length - 1; rate_index >= 0; rate_index--)
 				{
-					sum += field_blocks_list.Keys[pop_rate];
+					sum += field_blocks_list.Keys[rate_index];
 					if (sum >= gacha_rate)
 					{
 						//選ばれた抽選範囲から何番目のblockか決定する
-						int num_in_same_rate = Random.Range(0, field_blocks_list.Values[pop_rate].Count);
+						int num_in_same_rate = Random.Range(0, field_blocks_list.Values[rate_index].Count);
 
-						blockobj = field_blocks_list.Values[pop_rate][num_in_same_rate];
+						blockobj = field_blocks_list.Values[rate_index][num_in_same_rate];
 						break;
 					}
 				}
